@@ -312,6 +312,213 @@ namespace SilverlightApplication1.Web
     }
     
     /// <summary>
+    /// The 'Order' entity class.
+    /// </summary>
+    [global::System.Runtime.Serialization.DataContractAttribute(Namespace="http://schemas.datacontract.org/2004/07/SilverlightApplication1.Web")]
+    public sealed class Order : Entity
+    {
+        
+        [Association("Customer_Order", "CustomerID", "CustomerID", IsForeignKey=true)]
+        [XmlIgnore()]
+        public Customer Customer
+        {
+            get
+            {
+                return this._customer;
+            }
+            set
+            {
+                if ((this._customer != value))
+                {
+                    this.ValidateProperty("Customer", value);
+                    this._customer = value;
+                    this.CustomerID = ((value != null) ? value.CustomerID : default(string));
+                    this.RaisePropertyChanged("Customer");
+                }
+            }
+        }
+        
+        [DataMember()]
+        [StringLength(5)]
+        public string CustomerID
+        {
+            get
+            {
+                return this._customerID;
+            }
+            set
+            {
+                if ((this._customerID != value))
+                {
+                    this.RaiseDataMemberChanging("CustomerID");
+                    this.ValidateProperty("CustomerID", value);
+                    this._customerID = value;
+                    this.RaiseDataMemberChanged("CustomerID");
+                }
+            }
+        }
+        
+        [Editable(false, AllowInitialValue=true)]
+        [Key()]
+        [RoundtripOriginal()]
+        [DataMember()]
+        public int OrderID
+        {
+            get
+            {
+                return this._orderID;
+            }
+            set
+            {
+                if ((this._orderID != value))
+                {
+                    this.ValidateProperty("OrderID", value);
+                    this._orderID = value;
+                    this.RaisePropertyChanged("OrderID");
+                }
+            }
+        }
+
+        private Customer _customer;
+
+        private string _customerID;
+
+        private int _orderID;
+    
+        /// <summary>
+        /// Implementation of GetIdentity
+        /// </summary>
+        public override object GetIdentity()
+        {
+            return this._orderID;
+        }
+    }
+    
+    /// <summary>
+    /// The 'Order_Detail' entity class.
+    /// </summary>
+    [global::System.Runtime.Serialization.DataContractAttribute(Namespace="http://schemas.datacontract.org/2004/07/SilverlightApplication1.Web")]
+    public sealed class Order_Detail : Entity
+    {
+        
+        [Editable(false, AllowInitialValue=true)]
+        [Key()]
+        [RoundtripOriginal()]
+        [DataMember()]
+        public int OrderID
+        {
+            get
+            {
+                return this._orderID;
+            }
+            set
+            {
+                if ((this._orderID != value))
+                {
+                    this.ValidateProperty("OrderID", value);
+                    this._orderID = value;
+                    this.RaisePropertyChanged("OrderID");
+                }
+            }
+        }
+        
+        [Editable(false, AllowInitialValue=true)]
+        [Key()]
+        [RoundtripOriginal()]
+        [DataMember()]
+        public int ProductID
+        {
+            get
+            {
+                return this._productID;
+            }
+            set
+            {
+                if ((this._productID != value))
+                {
+                    this.ValidateProperty("ProductID", value);
+                    this._productID = value;
+                    this.RaisePropertyChanged("ProductID");
+                }
+            }
+        }
+
+        private int _orderID;
+
+        private int _productID;
+    
+        /// <summary>
+        /// Implementation of GetIdentity
+        /// </summary>
+        public override object GetIdentity()
+        {
+            return EntityKey.Create(this._orderID, this._productID);
+        }
+    }
+    
+    /// <summary>
+    /// The 'OrdersAndOrderDetails' entity class.
+    /// </summary>
+    [global::System.Runtime.Serialization.DataContractAttribute(Namespace="http://schemas.datacontract.org/2004/07/SilverlightApplication1.Web")]
+    public sealed class OrdersAndOrderDetails : Entity
+    {
+        
+        [Editable(false, AllowInitialValue=true)]
+        [Key()]
+        [RoundtripOriginal()]
+        [DataMember()]
+        public int OrderID
+        {
+            get
+            {
+                return this._orderID;
+            }
+            set
+            {
+                if ((this._orderID != value))
+                {
+                    this.ValidateProperty("OrderID", value);
+                    this._orderID = value;
+                    this.RaisePropertyChanged("OrderID");
+                }
+            }
+        }
+        
+        [Editable(false, AllowInitialValue=true)]
+        [Key()]
+        [RoundtripOriginal()]
+        [DataMember()]
+        public int ProductID
+        {
+            get
+            {
+                return this._productID;
+            }
+            set
+            {
+                if ((this._productID != value))
+                {
+                    this.ValidateProperty("ProductID", value);
+                    this._productID = value;
+                    this.RaisePropertyChanged("ProductID");
+                }
+            }
+        }
+
+        private int _orderID;
+
+        private int _productID;
+    
+        /// <summary>
+        /// Implementation of GetIdentity
+        /// </summary>
+        public override object GetIdentity()
+        {
+            return EntityKey.Create(this._orderID, this._productID);
+        }
+    }
+    
+    /// <summary>
     /// The 'NorthwindDomainContext' DomainContext.
     /// </summary>
     public sealed class NorthwindDomainContext : DomainContext
