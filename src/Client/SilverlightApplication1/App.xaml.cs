@@ -9,6 +9,7 @@ namespace SilverlightApplication1
             this.UnhandledException += this.Application_UnhandledException;
 
             InitializeComponent();
+            this.ApplicationLifetimeObjects.Add(new WebContext());
         }
 
         private void Application_Startup(object sender, global::System.Windows.StartupEventArgs e)
