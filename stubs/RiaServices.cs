@@ -40,7 +40,7 @@ public abstract class Entity : INotifyPropertyChanged
     }
 
     protected void RaisePropertyChanged(string propertyName) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-    protected void RaiseDataMemberChanging(string propertyName) { if (this.EntityState == EntityState.Unmodified) this.EntityState = EntityState.Modified; }
+    protected void RaiseDataMemberChanging(string propertyName) { if (EntityState == EntityState.Unmodified) EntityState = EntityState.Modified; }
     protected void RaiseDataMemberChanged(string propertyName) => RaisePropertyChanged(propertyName);
 }
 
