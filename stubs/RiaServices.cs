@@ -46,7 +46,6 @@ public abstract class Entity : INotifyPropertyChanged
 
 public class EntitySet(EntityContainer container, EntitySetOperations operations) : IEnumerable
 {
-    // Deleted entities stay until the change is accepted.
     internal readonly List<Entity> Entities = new List<Entity>();
     internal readonly EntityContainer Container = container;
 
@@ -111,7 +110,6 @@ public sealed class EntityCollection<T>(Entity parent, string memberName, Func<T
         if (entity.EntityState == EntityState.Detached) (Set as EntitySet)?.Add(entity);
     }
 
-    public void Remove(T entity) => detachAction(entity);
     public IEnumerator<T> GetEnumerator() => Set.Where(entityPredicate).GetEnumerator();
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 }
@@ -166,7 +164,6 @@ public abstract class DomainContext(DomainClient domainClient)
 public abstract class DomainClient
 {
     internal static readonly Dictionary<Uri, object> Services = new Dictionary<Uri, object>();
-    // The web server stand-in serves a service Uri through this.
     public static void RegisterService(Uri serviceUri, object service) => Services[serviceUri] = service;
     internal abstract QueryResult<T> Query<T>(string queryName, int skip, int take) where T : Entity;
     internal abstract void Submit(List<ChangeSetEntry> changeSet);

@@ -101,6 +101,7 @@ public class DependencyObject
                 if (value is INotifyPropertyChanged notifier) { notifier.PropertyChanged += update; watched.Add(notifier); }
                 value = value.GetType().GetProperty(name).GetValue(value);
             }
+            if (binding.Converter != null) value = binding.Converter.Convert(value, dp.DefaultValue.GetType(), null, null);
             SetValue(dp, Convert.ChangeType(value, dp.DefaultValue.GetType()));
         };
         ClearValue(dp);
@@ -143,7 +144,6 @@ public class FrameworkElement : UIElement
 {
     public string Name { get; set; }
     public DependencyObject Parent { get; private set; }
-    // The visual tree, for the host and the stand-ins.
     public List<FrameworkElement> VisualChildren { get; } = new List<FrameworkElement>();
     public Size RenderSize { get; private set; }
     public event EventHandler<SizeChangedEventArgs> SizeChanged;

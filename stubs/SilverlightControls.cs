@@ -15,8 +15,7 @@ namespace System.Windows.Threading
 
         public void BeginInvoke(Action action) => queue.Enqueue(action);
 
-        // The host's pump: queued work and due timers, for the given time. An exception that
-        // Application.UnhandledException leaves unhandled ends it.
+        // The host's pump: queued work and due timers, for the given time.
         public void Run(TimeSpan duration)
         {
             DateTime end = DateTime.UtcNow + duration;
@@ -53,6 +52,12 @@ namespace System.Windows.Data
     {
         public string Path => path;
         public object Source { get; set; }
+        public IValueConverter Converter { get; set; }
+    }
+
+    public interface IValueConverter
+    {
+        object Convert(object value, Type targetType, object parameter, Globalization.CultureInfo culture);
     }
 }
 
@@ -149,7 +154,6 @@ namespace System.Windows.Browser
         public static HtmlWindow Window { get; } = new HtmlWindow();
     }
 
-    // The hosting page prints each script it is given.
     public sealed class HtmlWindow
     {
         public void Eval(string code) => Console.WriteLine(code);
@@ -165,8 +169,7 @@ namespace System.ServiceModel.DomainServices.Client.ApplicationServices
 {
     public abstract class WebContextBase
     {
-        private static WebContextBase current;
-        protected WebContextBase() { current = this; }
-        public static WebContextBase Current => current ?? throw new InvalidOperationException("There is no current WebContext.");
+        protected WebContextBase() { Current = this; }
+        public static WebContextBase Current { get; private set; }
     }
 }

@@ -35,7 +35,7 @@ public class CustomScrollingTests
     {
         Assert.True(this.grid.ChildrenOfType<GridViewScrollViewer>().Single().IsCustomScrollingEnabled);
         Assert.Equal(ScrollBarVisibility.Visible, this.grid.GetValue(ScrollViewer.VerticalScrollBarVisibilityProperty));
-        Assert.Equal((0.0, 1.0, 10, 3.0), (this.Bar.Minimum, this.Bar.SmallChange, this.source.PageSize, this.Bar.Maximum));
+        Assert.Equal((0.0, 1.0, 10, 2.0), (this.Bar.Minimum, this.Bar.SmallChange, this.source.PageSize, this.Bar.Maximum));
         this.grid.Resize(400, 100);
         Assert.Equal(10, this.source.PageSize);
     }
@@ -48,5 +48,8 @@ public class CustomScrollingTests
         Assert.Equal(0, this.source.DataView.PageIndex);
         Deployment.Current.Dispatcher.Run(TimeSpan.FromSeconds(0.6));
         Assert.Equal(Enumerable.Range(30, 10).Select(i => "C" + i), this.source.DataView.Cast<Customer>().Select(c => c.CustomerID));
+        this.Bar.Drag(3);
+        Deployment.Current.Dispatcher.Run(TimeSpan.FromSeconds(1.1));
+        Assert.Equal(2, this.source.DataView.PageIndex);
     }
 }

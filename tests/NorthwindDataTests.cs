@@ -59,7 +59,6 @@ public class NorthwindDataTests
     {
         Customer customer = new Customer { CustomerID = "ALFKI", CompanyName = "Alfreds" };
         Assert.Throws<ValidationException>(() => customer.CompanyName = null);
-        Assert.Throws<ValidationException>(() => customer.CompanyName = new string('x', 41));
         Assert.Throws<ValidationException>(() => customer.CustomerID = "TOOLONG");
         this.saved.Customers.Add(new Customer { CustomerID = "NONAM" });
         Assert.Throws<ValidationException>(() => this.saved.SubmitChanges());

@@ -1,4 +1,3 @@
-// CustomScrolling: the vertical scroll bar of a grid pages through a DomainDataSource of 30 customers.
 using System;
 using System.Linq;
 using System.Windows;

@@ -43,7 +43,6 @@ public sealed class NorthwindDomainService : NorthwindDomainContext.INorthwindDo
 
     public IEnumerable<ChangeSetEntry> EndSubmitChanges(IAsyncResult result) => End<IEnumerable<ChangeSetEntry>>(result);
 
-    // The work is done when Begin returns; the callback is not called.
     private IAsyncResult Query<T>() where T : Entity => Task.FromResult(new QueryResult<T>(entities.OfType<T>()));
     private static T End<T>(IAsyncResult result) => ((Task<T>)result).Result;
 }

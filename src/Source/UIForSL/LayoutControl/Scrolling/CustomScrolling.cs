@@ -61,7 +61,7 @@ namespace Telerik.Windows.Controls.GridView.Scrolling
 
                     vsb.Minimum = 0;
                     vsb.SmallChange = 1;
-                    vsb.SetBinding(System.Windows.Controls.Primitives.ScrollBar.MaximumProperty, new System.Windows.Data.Binding("DataView.PageCount") { Source = source });
+                    vsb.SetBinding(System.Windows.Controls.Primitives.ScrollBar.MaximumProperty, new System.Windows.Data.Binding("DataView.PageCount") { Source = source, Converter = new LastPageIndexConverter() });
                     vsb.Scroll -= Scroll;
                     vsb.Scroll += Scroll;
                 }
@@ -98,6 +98,19 @@ namespace Telerik.Windows.Controls.GridView.Scrolling
             };
 
             timer.Start();
+        }
+
+        private class LastPageIndexConverter : System.Windows.Data.IValueConverter
+        {
+            public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+            {
+                return (double)((int)value - 1);
+            }
+
+            public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+            {
+                throw new NotSupportedException();
+            }
         }
     }
    
