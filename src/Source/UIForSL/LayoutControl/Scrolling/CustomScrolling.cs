@@ -15,9 +15,9 @@ namespace Telerik.Windows.Controls.GridView.Scrolling
         public static readonly System.Windows.DependencyProperty DomainDataSourceProperty =
             System.Windows.DependencyProperty.RegisterAttached("DomainDataSource", typeof(System.Windows.Controls.DomainDataSource), typeof(CustomScrolling), new Telerik.Windows.PropertyMetadata(OnDomainDataSourcePropertyChanged));
 
-        public static void SetDomainDataSource(System.Windows.DependencyObject dependencyObject, System.Windows.Controls.DomainDataSource enabled)
+        public static void SetDomainDataSource(System.Windows.DependencyObject dependencyObject, System.Windows.Controls.DomainDataSource value)
         {
-            dependencyObject.SetValue(CustomScrolling.DomainDataSourceProperty, enabled);
+            dependencyObject.SetValue(CustomScrolling.DomainDataSourceProperty, value);
         }
 
         public static System.Windows.Controls.DomainDataSource GetDomainDataSource(System.Windows.DependencyObject dependencyObject)
